@@ -1,4 +1,10 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Data.SqlClient;
 using msSQLed;
+using Stubs;
 using Xunit;
 
 namespace Tests
@@ -25,6 +31,51 @@ namespace Tests
 			Assert.True(o.IntegratedSecurity);
 			o.IntegratedSecurity = false;
 			Assert.Equal("Data Source=srv;Initial Catalog=other;User Id=sa;Password=pw;", o.ConnectionString);
+		}
+
+		[Fact]
+		public void InternalServerCachesTheServersName()
+		{
+			int port = FreePort();
+			SqlServer s = new SqlServer(port, "STANDIN");
+			s.Start();
+			ConnInfo c = new ConnInfo("127.0.0.1," + port, "sa", "pw", "master");
+			Assert.Equal("STANDIN", c.InternalServer);
+			s.Stop();
+			Assert.Equal("STANDIN", c.InternalServer);
+		}
+
+		[Fact]
+		public void InternalServerLogsAFailureAndAsksAgain()
+		{
+			string old = Environment.CurrentDirectory;
+			Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+			int port = FreePort();
+			SqlServer s = new SqlServer(port, "STANDIN");
+			try
+			{
+				ConnInfo c = new ConnInfo("127.0.0.1," + port, "sa", "pw", "master");
+				Assert.Equal("unknown", c.InternalServer);
+				Assert.Contains("Error getting internal server", File.ReadAllText("msSQLed.log"));
+				s.Start();
+				// After a failure the pool itself refuses new tries for some seconds: clearing it stands for that time
+				SqlConnection.ClearAllPools();
+				Assert.Equal("STANDIN", c.InternalServer);
+			}
+			finally
+			{
+				s.Stop();
+				Environment.CurrentDirectory = old;
+			}
+		}
+
+		private static int FreePort()
+		{
+			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			int port = ((IPEndPoint) l.LocalEndpoint).Port;
+			l.Stop();
+			return port;
 		}
 	}
 }
