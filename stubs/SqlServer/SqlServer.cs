@@ -76,7 +76,8 @@ namespace Stubs
 						do
 						{
 							h = Read(ns, 8);
-							body.Write(Read(ns, (h[2] << 8 | h[3]) - 8), 0, (h[2] << 8 | h[3]) - 8);
+							int count = (h[2] << 8 | h[3]) - 8;
+							body.Write(Read(ns, count), 0, count);
 						} while((h[1] & 1) == 0);
 						if(m_Stopped) return;
 
