@@ -183,8 +183,6 @@ namespace Controls
 					italicFont.Dispose();
 				if ( p != null )
 					p.Dispose();
-				if ( g != null )
-					g.Dispose();
 			}
 		}
 	}

@@ -98,7 +98,6 @@ namespace Controls
 				normalFont.Dispose();
 				italicFont.Dispose();
 				p.Dispose();
-				g.Dispose();
 				return;
 			}
 
@@ -144,7 +143,6 @@ namespace Controls
 			normalFont.Dispose();
 			italicFont.Dispose();
 			p.Dispose();
-			g.Dispose();
 		}
 	}
 }
