@@ -110,8 +110,8 @@ namespace Controls
 			int totalMsgLines = 0;
 			XmlDocument xd = new XmlDocument();
 			XmlNodeList nl;
-			SolidBrush p = new SolidBrush(ForeColor);
-			Pen pen = new Pen(p);
+			SolidBrush brush = new SolidBrush(ForeColor);
+			Pen pen = new Pen(brush);
 			Font boldFont = new Font(Font.FontFamily.Name, 8F, FontStyle.Bold);
 			Font italicFont = new Font(Font.FontFamily.Name, 8F, FontStyle.Italic);
 			Font normalFont = new Font(Font.FontFamily.Name, 8F, FontStyle.Regular);
@@ -135,7 +135,7 @@ namespace Controls
 				}
 				catch(Exception)
 				{
-					g.DrawString(EmptyMessage, boldFont, p, 5, y);
+					g.DrawString(EmptyMessage, boldFont, brush, 5, y);
 					return;
 				}
 
@@ -156,10 +156,10 @@ namespace Controls
 					totalMsgLines = totalMsgLines + ((description.Split('\r').Length) - 1);
 					
 					// paint the title
-					g.DrawString(title, boldFont, p, new Rectangle(5, y, Width - 10, LINEHEIGHT * titleLines));
+					g.DrawString(title, boldFont, brush, new Rectangle(5, y, Width - 10, LINEHEIGHT * titleLines));
 					y += LINEHEIGHT * titleLines;
 					// paint the description
-					g.DrawString(description, normalFont, p, new Rectangle(5, y, Width - 10, totalMsgLines * LINEHEIGHT));
+					g.DrawString(description, normalFont, brush, new Rectangle(5, y, Width - 10, totalMsgLines * LINEHEIGHT));
 					y += (totalMsgLines * LINEHEIGHT);
 					// draw the divider
 					y += 7;
@@ -181,8 +181,8 @@ namespace Controls
 					normalFont.Dispose();
 				if ( italicFont != null )
 					italicFont.Dispose();
-				if ( p != null )
-					p.Dispose();
+				if ( brush != null )
+					brush.Dispose();
 			}
 		}
 	}

@@ -75,8 +75,8 @@ namespace Controls
 			int y = 5;
 			int titleLines = 0;
 			int totalMsgLines = 0;
-			SolidBrush p = new SolidBrush(ForeColor);
-			Pen pen = new Pen(p);
+			SolidBrush brush = new SolidBrush(ForeColor);
+			Pen pen = new Pen(brush);
 			Font boldFont = new Font(Font.FontFamily.Name, 8F, FontStyle.Bold);
 			Font italicFont = new Font(Font.FontFamily.Name, 8F, FontStyle.Italic);
 			Font normalFont = new Font(Font.FontFamily.Name, 8F, FontStyle.Regular);
@@ -92,12 +92,12 @@ namespace Controls
 			{
 				// This fixed text shows when there is no data set or its first table has no rows.
 				// Height is left unchanged on this path.
-				g.DrawString("No Entries", boldFont, p, 5, y);
+				g.DrawString("No Entries", boldFont, brush, 5, y);
 				pen.Dispose();
 				boldFont.Dispose();
 				normalFont.Dispose();
 				italicFont.Dispose();
-				p.Dispose();
+				brush.Dispose();
 				return;
 			}
 
@@ -118,15 +118,15 @@ namespace Controls
 				totalMsgLines = totalMsgLines + ((body.Split('\r').Length) - 1);
 				
 				// paint the title
-				g.DrawString(title, boldFont, p, new Rectangle(5, y, Width - 10, LINEHEIGHT * titleLines));
+				g.DrawString(title, boldFont, brush, new Rectangle(5, y, Width - 10, LINEHEIGHT * titleLines));
 				y += LINEHEIGHT * titleLines;
 				// paint the author & timestamp
-				g.DrawString(name + " " + timestamp, italicFont, p, 5, y);
+				g.DrawString(name + " " + timestamp, italicFont, brush, 5, y);
 				// The author and time line is never wrapped and always takes exactly one
 				// LINEHEIGHT.
 				y += LINEHEIGHT;
 				// paint the body
-				g.DrawString(body, normalFont, p, new Rectangle(5,y,Width - 10, totalMsgLines * LINEHEIGHT));
+				g.DrawString(body, normalFont, brush, new Rectangle(5,y,Width - 10, totalMsgLines * LINEHEIGHT));
 				y += (totalMsgLines * LINEHEIGHT);
 				// draw the divider
 				y += 7;
@@ -142,7 +142,7 @@ namespace Controls
 			boldFont.Dispose();
 			normalFont.Dispose();
 			italicFont.Dispose();
-			p.Dispose();
+			brush.Dispose();
 		}
 	}
 }
