@@ -109,8 +109,7 @@ namespace msSQLed
 						cnn.Open();
 						// The cast assumes the scalar is a string or null; if @@servername comes
 						// back null, the cache stays empty and every later read queries again.
-						string s = (string) cmd.ExecuteScalar();
-						m_InternalServer = s;
+						m_InternalServer = (string) cmd.ExecuteScalar();
 					} finally {
 						if(cmd != null) cmd.Dispose();
 						if(cnn != null) { cnn.Close();cnn.Dispose();}
@@ -127,8 +126,7 @@ namespace msSQLed
 		public string ConnectionString
 		{
 			get {
-				string sConn = "";
-				sConn = string.Format("Data Source={0};",this.Server);
+				string sConn = string.Format("Data Source={0};",this.Server);
 				// With Windows sign-in, User and Password are left out of the connection text even
 				// when they are set.
 				if(this.IntegratedSecurity)
